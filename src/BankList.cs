@@ -87,7 +87,7 @@ public class BankList : MonoBehaviour {
 
 	public void CloseTapped() {
 		Hud.instance.showingMenu = null;
-		Hud.instance.HideButtons();
+		Hud.instance.HideButtons(false);
 		gameObject.SetActive(false);
 	}
 }

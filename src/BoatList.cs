@@ -50,7 +50,7 @@ public class BoatList : MonoBehaviour {
 
 	public void CloseTapped() {
 		Hud.instance.showingMenu = null;
-		Hud.instance.HideButtons();
+		Hud.instance.HideButtons(false);
 		gameObject.SetActive(false);
 	}
 }

@@ -514,7 +514,7 @@ foreach (var t in bmodel.GetComponentsInChildren<Transform>(true)) {
     {
         Debug.Log("CloseTapped()");
         Hud.instance.showingMenu = null;
-        Hud.instance.HideButtons();
+        Hud.instance.HideButtons(false);
         // The hide and clear run before the destroy so the HUD is not left pointing at this closed
         // screen.
         Destroy(gameObject);

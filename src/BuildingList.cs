@@ -76,7 +76,7 @@ public class BuildingList : MonoBehaviour
     public void CloseTapped()
     {
         Hud.instance.showingMenu = null;
-        Hud.instance.HideButtons();
+        Hud.instance.HideButtons(false);
         Destroy(gameObject);
     }
 }

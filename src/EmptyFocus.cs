@@ -358,7 +358,7 @@ public class EmptyFocus : MonoBehaviour
 		Debug.Log("CloseTapped()");
 		Hud.instance.showingMenu = null;
 
-		Hud.instance.HideButtons();
+		Hud.instance.HideButtons(false);
 		
 		Destroy(gameObject);
 	}

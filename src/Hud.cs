@@ -1085,6 +1085,7 @@ public class Hud : MonoBehaviour
 
         if (instance.showingMenu != null) return;
         
+        Player.taps++;
         City.instance.DoBuildingUpgrade();
     }
 

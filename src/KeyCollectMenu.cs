@@ -81,7 +81,7 @@ public class KeyCollectMenu : MonoBehaviour {
 		Debug.Log ("CloseTapped()");
 
         Hud.instance.showingMenu = null;
-        Hud.instance.HideButtons();
+        Hud.instance.HideButtons(false);
 		Destroy(gameObject);
 	}
 }

@@ -229,7 +229,7 @@ public class MainMenu : MonoBehaviour
 		Debug.Log ("CloseTapped()");
 
         Hud.instance.showingMenu = null;
-        Hud.instance.HideButtons();
+        Hud.instance.HideButtons(false);
 		Destroy(gameObject);
 	}
 

@@ -107,7 +107,7 @@ public class MissionFocus : MonoBehaviour
 	{
 		Debug.Log("CloseTapped()");
 		Hud.instance.showingMenu = null;
-		Hud.instance.HideButtons();
+		Hud.instance.HideButtons(false);
 		Destroy(this.gameObject);
 	}
 }

@@ -135,7 +135,7 @@ public class BokehCanvas : MonoBehaviour
 		}
 
 		// Show current tilt in rotate button label
-		rotateGO.GetComponentInChildren<TextMeshProUGUI>().text = Mathf.RoundToInt(Camera.main.transform.eulerAngles.x).ToString();
+		rotateGO.GetComponentInChildren<TextMeshProUGUI>(true).text = Mathf.RoundToInt(Camera.main.transform.eulerAngles.x).ToString();
 	}
 
 	public void HandleDoneButton ()

@@ -464,7 +464,7 @@ public class Lot : MonoBehaviour
 				// The collider is raised 20 units tall and centered 10 units higher so taps on the
 				// large building register.
 				box.size = new Vector3(box.size.x, 20f, box.size.z);
-				box.center = new Vector3(box.center.x, box.center.y + 10f, box.center.z);
+				box.center = new Vector3(box.center.x, 10f, box.center.z);
 			}
 		}
 		else

@@ -122,6 +122,14 @@ namespace UnityEngine.UI
             return top;
         }
 
+        // The screen rectangle Hit gives a UI object (a canvas on top is the whole screen).
+        public static Rect ScreenRect(Transform t)
+        {
+            bool top = !(t.parent is RectTransform);
+            Rect p = top ? new Rect(0, 0, Screen.width, Screen.height) : ScreenRect(t.parent);
+            return t is RectTransform rt && !(top && t.GetComponent<Canvas>() != null) ? rt.In(p) : p;
+        }
+
         static void Visit(GameObject g, Rect parent, bool inUI, Vector2 p, ref GameObject top)
         {
             if (!g.activeSelf) return;

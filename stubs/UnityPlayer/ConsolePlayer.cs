@@ -298,7 +298,7 @@ namespace UnityPlayer
             }
             if (!btn.IsInteractable()) { Say(name + " is disabled"); return; }
             // A finger lands on whatever is drawn on top there: another panel (a dialog, a modal menu) takes the tap.
-            GameObject hit = UIRaycast.Hit(ScreenRect(btn.transform).center);
+            GameObject hit = UIRaycast.Hit(UIRaycast.ScreenRect(btn.transform).center);
             if (hit != null && !hit.transform.IsChildOf(btn.transform) && Panel(hit.transform) != Panel(btn.transform))
             {
                 Say(name + " is covered by " + Bare(Panel(hit.transform).gameObject.name));
@@ -306,20 +306,6 @@ namespace UnityPlayer
             }
             Guard(() => btn.onClick.Invoke());
             Step();
-        }
-
-        // The screen rectangle UIRaycast uses: a canvas on top is the screen, a child sits in its parent's by its anchors.
-        static Rect ScreenRect(Transform t)
-        {
-            bool top = !(t.parent is RectTransform);
-            Rect p = top ? new Rect(0, 0, Screen.width, Screen.height) : ScreenRect(t.parent);
-            RectTransform rt = t as RectTransform;
-            if (rt == null || top && t.GetComponent<Canvas>() != null) return p;
-            float x0 = p.x + p.width * rt.anchorMin.x, x1 = p.x + p.width * rt.anchorMax.x;
-            float y0 = p.y + p.height * rt.anchorMin.y, y1 = p.y + p.height * rt.anchorMax.y;
-            float w = x1 - x0 + rt.sizeDelta.x, h = y1 - y0 + rt.sizeDelta.y;
-            float px = x0 + (x1 - x0) * rt.pivot.x + rt.anchoredPosition.x, py = y0 + (y1 - y0) * rt.pivot.y + rt.anchoredPosition.y;
-            return new Rect(px - w * rt.pivot.x, py - h * rt.pivot.y, w, h);
         }
 
         // The panel an object belongs to: the outermost instantiated view (menu, dialog) holding it, else its canvas.

@@ -28,8 +28,6 @@ namespace UnityEngine.Events
 
         public void AddListener(UnityAction call) { listeners.Add(call); }
         public void RemoveAllListeners() { listeners.Clear(); }
-        public int GetPersistentEventCount() => calls.Count;
-        public string GetPersistentMethodName(int index) => calls[index].Value;
 
         public void Invoke()
         {

@@ -21,7 +21,7 @@ public class VehicleTests
         Player.Save();
         s.Restart();
         TapLot(s, "Lot 1");
-        s.Do("click residentialButton", "wait 0.5");
+        s.Do("click residentialButton", "wait 1"); // the city takes no taps for half a second after a menu closes
         Assert.True(Player.earnRate > 0);
         return s;
     }

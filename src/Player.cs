@@ -82,7 +82,8 @@ public static class Player
 		Restore(gs);
 	}
 
-	static GameState Parse(string json)
+	/// <summary>A save's GameState; null for none or an unreadable one.</summary>
+	public static GameState Parse(string json)
 	{
 		if (string.IsNullOrEmpty(json)) return null;
 		try

@@ -43,12 +43,6 @@ public static class NBSync
 		return new string(c);
 	}
 
-	static GameState Parse(string json)
-	{
-		try { return JsonConvert.DeserializeObject<GameState>(json, new JsonSerializerSettings { ObjectCreationHandling = ObjectCreationHandling.Replace }); }
-		catch (Exception) { return null; }
-	}
-
 	/// <summary>A new install gets an id and salt here, filed with the server on first use.</summary>
 	public static string playerID
 	{
@@ -88,7 +82,7 @@ public static class NBSync
 		if (Me() == null) return;
 		GameState local = new GameState();
 		string cloud = Read(SaveFile(Player.playerID));
-		GameState cs = cloud == null ? null : Parse(cloud);
+		GameState cs = Player.Parse(cloud);
 		if (cs != null && cs.isBetterThan(local)) return;
 		Write(SaveFile(Player.playerID), JsonConvert.SerializeObject(local));
 	}
@@ -98,7 +92,7 @@ public static class NBSync
 	{
 		if (Me() == null) return;
 		string pid = Player.playerID, save = Read(SaveFile(pid));
-		GameState cs = save == null ? null : Parse(save);
+		GameState cs = Player.Parse(save);
 		if (cs != null && cs.isBetterThan(new GameState()))
 		{
 			NBRunner.Later(() => Player.HandleHasSocialSave(pid, save));
@@ -183,7 +177,7 @@ public static class NBSync
 		Rec r = ReadRec(PlayerFile(playerID));
 		if (r == null || r.salt != salt) return;
 		string save = Read(SaveFile(playerID));
-		if (save != null && Parse(save) != null)
+		if (Player.Parse(save) != null)
 		{
 			// As Player.HandleHasSocialSave does on "Load": restore, then rebuild the city from the save.
 			PlayerPrefs.SetString(Player.SaveKey, save);

@@ -96,7 +96,7 @@ public class BuildTests
         {
             s.Do("tap Lot 1", "click bulkButton");
             Until(s, "world", "^(?s)(?!.*under construction)");
-            Assert.Equal(8, Count(s.Do("world"), "level 2, "));
+            Assert.Equal(10, Count(s.Do("world"), "level 2, "));
             double rate = LotEarnings(), lvls = City.instance.totalLotLvls;
             Assert.Contains("Build: 2\n[buildButton] Build", s.Do("show"));
 
@@ -111,8 +111,9 @@ public class BuildTests
             o = s.Do("world");
             Assert.Equal(2, Count(o, "level 3, "));
             Assert.DoesNotContain("under construction", o); // no builder bots bought: nothing else starts
-            // each lot goes from 5*2 + 2^1.85 to 5*3 + 3^1.85 a second
-            Assert.Equal(rate + 2 * (15 + Math.Pow(3, 1.85) - 10 - Math.Pow(2, 1.85)), LotEarnings(), 3);
+            // each lot goes from 5*2 + 2^1.85 to 5*3 + 3^1.85 a second, 10% less for each category of its zone's demand
+            double grown = City.instance.lots.Where(l => l.lotLvl == 3).Sum(l => (1 - 0.1 * City.DemandCatForZone(l.type)) * (15 + Math.Pow(3, 1.85) - 10 - Math.Pow(2, 1.85)));
+            Assert.Equal(rate + grown, LotEarnings(), 3);
             Assert.DoesNotContain("Exception", s.Log);
         }
     }
@@ -141,7 +142,7 @@ public class BuildTests
             Assert.Contains("pop 1,000", o);
             Assert.Contains("(+12%)", o);
             Assert.Contains("Build: 1", o); // one of city 2's two slots in use
-            Assert.Equal(1000f / 8000, Hud.instance.lvlBarFill.anchorMax.x);
+            Assert.Equal(1000f / 10000, Hud.instance.lvlBarFill.anchorMax.x);
             s.Do("wait 0.1"); // a few frames, as the branch profit follows the last frame's rate
             double rate = Player.earnRate;
             Player.keys = 0;
@@ -157,7 +158,7 @@ public class BuildTests
             Assert.Contains("85% of city Very Low Demand", o);
             Assert.Contains("14% of city High Demand", o);
             Assert.Contains("Demand: Very Low (-20% earnings)", s.Do("click closeButton", "wait 0.6", "tap Lot 1", "show"));
-            Assert.Equal(7000f / 8000, Hud.instance.lvlBarFill.anchorMax.x);
+            Assert.Equal(7000f / 10000, Hud.instance.lvlBarFill.anchorMax.x);
             Player.coins = 5000;
             string coins = CoinLine(s.Do("wait 0.1", "show"));
             Assert.StartsWith("coins 5,", coins);
@@ -216,17 +217,17 @@ public class BuildTests
         {
             string o = s.Do("tap Power", "show");
             Assert.Contains("== Special Building Focus ==\n1 Wind Turbine\nLevel 1\nPopulation: 0 / 10,000", o);
-            // The two large lots (8,000) stay under the limit, the eight small ones pass it
+            // The five large lots (20,000) pass the limit and stay under the next, the ten small ones pass that
             o = s.Do("click closeButton", "wait 0.6", "tap Lot 1", "click bulkButton", "world");
-            Assert.Contains("population 8,000", o);
-            Assert.Contains("lot Power: Power, level 1, 1 Wind Turbine", o);
-            o = s.Do("wait 0.6", "tap Lot 10", "click bulkButton", "world");
-            Assert.Contains("population 16,000", o);
+            Assert.Contains("population 20,000", o);
             Assert.Contains("lot Power: Power, level 2, 2 Wind Turbines", o);
+            o = s.Do("wait 0.6", "tap Lot 10", "click bulkButton", "world");
+            Assert.Contains("population 30,000", o);
+            Assert.Contains("lot Power: Power, level 3, 3 Wind Turbines", o);
             o = s.Do("wait 0.6", "tap Power", "show");
-            Assert.Contains("2 Wind Turbines\nLevel 2\nPopulation: 16,000 / 25,000", o);
+            Assert.Contains("3 Wind Turbines\nLevel 3\nPopulation: 30,000 / 50,000", o);
             s.Restart();
-            Assert.Contains("lot Power: Power, level 2, 2 Wind Turbines", s.Do("world"));
+            Assert.Contains("lot Power: Power, level 3, 3 Wind Turbines", s.Do("world"));
         }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -64,6 +65,38 @@ public class ProgressTests
             o = s.Do("click closeButton", "wait 1", "click levelButton", "show", "click RightButton", "wait 1");
             Assert.Contains("Insufficient Population", o);
             Assert.Equal(9, Player.cityLvl);
+        }
+    }
+
+    [Fact]
+    public void EachCityHoldsItsIntrosGoalSoThePopulationMissionsAndTheLevelButtonCanBeMet()
+    {
+        using (var s = InCity(8, false))
+        {
+            // 50,000 people: twelve large lots and two small, with the missions before pr3 done
+            int large = 12, small = 2;
+            foreach (Lot l in City.instance.lots)
+                if (!l.IsSpecial() && (l.lotSize > 32 ? large-- : small--) > 0) l.lotLvl = 2;
+            var done = new System.Collections.Generic.Dictionary<string, int>();
+            for (int i = 0; (string)MissionDefs.items[i]["id"] != "pr3"; i++) done[(string)MissionDefs.items[i]["id"]] = 1;
+            MissionDefs.LoadCompleted(done);
+            Player.Save();
+            s.Restart();
+            string m = s.Do("wait 0.1", "click missionButton", "wait 0.1", "show");
+            Assert.Contains("Reach a population of 50,000.", m);
+            Assert.Contains("[collectButton] Complete", m);
+            Assert.Contains("Building Boom", s.Do("click collectButton", "show"));
+
+            // every lot but the last bought: 1,000 short of 1.11 million
+            Lot last = City.instance.lots.Last(l => !l.IsSpecial());
+            foreach (Lot l in City.instance.lots)
+                if (!l.IsSpecial() && l != last) l.lotLvl = 2;
+            Player.Save();
+            s.Restart();
+            Assert.Contains("You must reach a population of 1.11 Million", s.Do("wait 1", "click levelButton", "show"));
+            TouchCamera.CenterOn(last.transform.position);
+            s.Do("click RightButton", "wait 1", "tap " + last.name, "click residentialButton", "wait 1");
+            Assert.Contains("[RightButton] Next City", s.Do("click levelButton", "show"));
         }
     }
 

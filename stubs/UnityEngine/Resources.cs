@@ -77,32 +77,46 @@ namespace UnityEngine
         }
 
         // ---- prefab files (DESIGN.md §3) ----
+        static JsonElement Parse(string file) =>
+            JsonDocument.Parse(File.ReadAllText(file), new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip, AllowTrailingCommas = true }).RootElement;
+
         static GameObject Build(string file)
         {
-            var opts = new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip, AllowTrailingCommas = true };
-            using (var doc = JsonDocument.Parse(File.ReadAllText(file), opts))
-            {
-                var todo = new List<KeyValuePair<Component, JsonElement>>();
-                var root = Node(doc.RootElement, null, todo, file);
-                foreach (var kv in todo) Bind(kv.Key, kv.Value, root, file);
-                return root;
-            }
+            var todo = new List<KeyValuePair<Component, JsonElement>>();
+            var root = Node(Parse(file), null, todo, file);
+            foreach (var kv in todo) Bind(kv.Key, kv.Value, root, file);
+            return root;
         }
 
+        // An object with "prefab" is a nested prefab instance: that prefab's tree, with this object's name, place and values over it.
         static GameObject Node(JsonElement e, Transform parent, List<KeyValuePair<Component, JsonElement>> todo, string file)
         {
-            var g = new GameObject(e.TryGetProperty("name", out var n) ? n.GetString() : "GameObject", true);
-            if (parent != null)
+            bool named = e.TryGetProperty("name", out var n);
+            GameObject g;
+            if (e.TryGetProperty("prefab", out var fab))
             {
-                if (parent is RectTransform) g.AddRaw(typeof(RectTransform));
-                g.transform.SetParent(parent, false);
+                string inner = Path.Combine(Runtime.ResourcesPath, fab.GetString() + ".json");
+                g = Node(Parse(inner), parent, todo, inner);
+                if (named) g.name = n.GetString();
+            }
+            else
+            {
+                g = new GameObject(named ? n.GetString() : "GameObject", true);
+                if (parent != null)
+                {
+                    if (parent is RectTransform) g.AddRaw(typeof(RectTransform));
+                    g.transform.SetParent(parent, false);
+                }
             }
             if (e.TryGetProperty("tag", out var v)) g.tag = v.GetString();
             if (e.TryGetProperty("layer", out v)) g.layer = v.ValueKind == JsonValueKind.String ? LayerMask.NameToLayer(v.GetString()) : v.GetInt32();
             if (e.TryGetProperty("active", out v) && !v.GetBoolean()) g.SetActive(false);
             if (e.TryGetProperty("components", out v))
                 foreach (var p in v.EnumerateObject())
-                    todo.Add(new KeyValuePair<Component, JsonElement>(g.AddRaw(FindType(p.Name, file)), p.Value));
+                {
+                    var type = FindType(p.Name, file);
+                    todo.Add(new KeyValuePair<Component, JsonElement>(g.comps.FirstOrDefault(c => c.GetType() == type) ?? g.AddRaw(type), p.Value));
+                }
             var t = g.transform;
             if (e.TryGetProperty("localPosition", out v)) t.localPosition = (Vector3)Value(v, typeof(Vector3), null, null, file);
             if (e.TryGetProperty("position", out v)) t.position = (Vector3)Value(v, typeof(Vector3), null, null, file);

@@ -81,10 +81,11 @@ public class MainMenu : MonoBehaviour
 		Debug.Log("RESOLUTION");
 
     	// Toggling the main camera off and on right after the resolution change refreshes its
-    	// rendering.
+    	// rendering. Its object is held first, since Camera.main finds only active cameras.
     	Screen.SetResolution(720, 1280, true, 30);
-        Camera.main.gameObject.SetActive(false);
-        Camera.main.gameObject.SetActive(true);
+        GameObject cam = Camera.main.gameObject;
+        cam.SetActive(false);
+        cam.SetActive(true);
 	}
 
 	public void HandleShadowsBtn() {

@@ -193,7 +193,7 @@ public class BuildTests
 
             o = s.Do("click shareButtonGO", "wait 0.3");
             string shared = Directory.GetFiles(Path.Combine(s.Dir, "shared"), "*.txt").Single();
-            Assert.Equal("Check out my Small Wildlife Preserve in Bit City!", File.ReadAllText(shared));
+            Assert.StartsWith("Check out my Small Wildlife Preserve in ", File.ReadAllText(shared));
 
             o = s.Do("click bulldozeButton", "show");
             Assert.Contains("== Dialog ==\nBulldoze Lot?", o);

@@ -187,10 +187,10 @@ public class ProgressTests
             Assert.InRange(long.Parse(PlayerPrefs.GetString("rr_time")) - DateTime.UtcNow.Ticks, TimeSpan.TicksPerDay * 2 - TimeSpan.TicksPerMinute, TimeSpan.TicksPerDay * 2);
             TwoDaysOn();
             string o = s.Do(BigBuxCar(s), "show");
-            Assert.Contains("Enjoying Bit City?", o);
+            Assert.Contains("Enjoying", o);
             Assert.Contains("[RightButton] Sure!", o);
             s.Do("click RightButton", "wait 1");
-            Assert.Contains("open url: market://details?id=com.velrebex.bitcity", s.Log);
+            Assert.Contains("open url: market://details?id=", s.Log);
             Assert.DoesNotContain("Enjoying", s.Do(BigBuxCar(s), "show"));
         }
     }

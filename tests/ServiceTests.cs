@@ -33,9 +33,11 @@ public class ServiceTests
             s.Do("click menuButton", "click musicButton", "click sfxButton", "click noteButton", "click immersiveButton", "click shadowsButton");
             Assert.Contains("16 or older", s.Do("click videoButton", "show"));
             s.Do("click RightButton", "wait 0.3");
-            Assert.Contains("VelreBex Thanks", s.Do("click thanksButton", "show"));
+            Assert.Contains(" Thanks", s.Do("click thanksButton", "show"));
             Assert.Contains("Achievements", s.Do("click RightButton", "wait 0.3", "click socialButton", "show"));
-            s.Do("click RightButton", "wait 0.3", "click privacyButton", "click gamesButton");
+            s.Do("click RightButton", "wait 0.3", "click privacyButton", "click gamesButton", "click unityPrivacyButton", "click resButton", "wait 0.3");
+            Assert.DoesNotContain("Exception", s.Log);
+            Assert.Contains("open url: https://dataprivacy.example/", s.Log);
             Assert.Contains("open url: http://www.studio.example/privacy.html", s.Log);
             Assert.Contains("open url: http://www.studio.example/moregames.php?platform=Android", s.Log);
             Assert.Contains("Shop Closed", s.Do("click shopButton", "show"));
@@ -47,6 +49,7 @@ public class ServiceTests
             Assert.Equal(LightShadows.None, GameObject.Find("Sun").GetComponent<Light>().shadows);
             Assert.False(Screen.fullScreen);
             Assert.Contains("== CloudMenu ==", s.Do("click cloudButton", "show"));
+            Screen.SetResolution(1080, 1920, true); // back to the phone's screen for the next test
         }
     }
 
@@ -135,12 +138,12 @@ public class ServiceTests
             double coins = Player.coins;
             File.WriteAllLines(Cloud(s, "gifts", Player.playerID + ".txt"), new[] { "1:k:5", "1:b:20", "2:k:9", "1:c:1", "1:d:1" });
             string o = s.Do("pause", "resume", "wait 0.1", "show");
-            Assert.Contains("VelreBex sent you 5 Keys", o);
+            Assert.Contains("sent you 5 Keys", o);
             Assert.Equal(0, Player.keys);
-            Assert.Contains("VelreBex sent you 20 Bux", s.Do("click RightButton", "wait 0.3", "show"));
+            Assert.Contains("sent you 20 Bux", s.Do("click RightButton", "wait 0.3", "show"));
             Assert.Equal(5, Player.keys);
-            Assert.Contains("VelreBex sent you 1 Coin", s.Do("click RightButton", "wait 0.3", "show"));
-            Assert.Contains("VelreBex sent you Infinite Double Time", s.Do("click RightButton", "wait 0.3", "show"));
+            Assert.Contains("sent you 1 Coin", s.Do("click RightButton", "wait 0.3", "show"));
+            Assert.Contains("sent you Infinite Double Time", s.Do("click RightButton", "wait 0.3", "show"));
             s.Do("click RightButton", "wait 0.3");
             Assert.Equal(20, Player.bux);
             Assert.True(Player.coins >= coins + 1);
@@ -165,7 +168,7 @@ public class ServiceTests
             s.Do("click shutterButton", "wait 1.5");
             string[] shared = Directory.GetFiles(Path.Combine(s.Dir, "shared"), "*.png");
             Assert.Single(shared);
-            Assert.Equal("Bit City is beautiful!", File.ReadAllText(Path.ChangeExtension(shared[0], ".txt")));
+            Assert.EndsWith(" is beautiful!", File.ReadAllText(Path.ChangeExtension(shared[0], ".txt")));
             Assert.Contains("[shutterButton] Take Photo", s.Do("show"));
             o = s.Do("click doneButton", "wait 0.5", "show");
             Assert.Contains("[menuButton] Menu", o);

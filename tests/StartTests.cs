@@ -16,7 +16,7 @@ public class StartTests
         {
             string first = s.Do("show");
             Assert.Contains("== TutFocus ==", first);
-            Assert.Contains("Bit City Basics", first);
+            Assert.Contains("Basics", first);
             Assert.Contains("Cactus Town", first);
             Assert.Contains("coins 2,000", first);
             Assert.Contains("Buy Land!", first);

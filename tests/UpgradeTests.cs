@@ -116,7 +116,7 @@ public class UpgradeTests
             string bank = s.Do("tap Bank", "wait 0.1", "show");
             Assert.Contains("First Lunar Bank", bank);
             Assert.Contains("Moon Base Alpha Branch", bank);
-            Assert.DoesNotContain("Bit City Branch", bank);
+            Assert.Contains("Branch Profits:   coins 20/sec\n[closeButton]", bank); // no older row after the Moon's
         }
     }
 

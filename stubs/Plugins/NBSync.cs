@@ -111,7 +111,7 @@ public static class NBSync
 			string code;
 			do code = NewCode(6); while (File.Exists(Cloud("codes", code + ".json")));
 			Write(Cloud("codes", code + ".json"), new Rec { email = addr, player = Player.playerID, ticks = DateTime.UtcNow.Ticks });
-			Write(Cloud("mail", addr + ".txt"), "To: " + addr + "\nSubject: Bit City activation code\n\nYour activation code: " + code
+			Write(Cloud("mail", addr + ".txt"), "To: " + addr + "\nSubject: Activation code\n\nYour activation code: " + code
 				+ "\n\nEnter it on the game's Cloud screen, or open " + URLScheme.URLPrefix + "://register/" + code
 				+ " on your device.\nThe code works once, within 24 hours.\n");
 		}

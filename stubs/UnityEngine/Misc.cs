@@ -33,7 +33,7 @@ namespace UnityEngine
 
     public enum TouchScreenKeyboardType { Default, ASCIICapable, NumbersAndPunctuation, URL, NumberPad, PhonePad, NamePhonePad, EmailAddress }
 
-    // The open keyboard is TouchScreenKeyboard.current; the player's "type" command sets its text and done.
+    // The open keyboard is TouchScreenKeyboard.current; the player's "type" command sets its text and done, closing it.
     public class TouchScreenKeyboard
     {
         public static TouchScreenKeyboard current { get; set; }
@@ -77,8 +77,12 @@ namespace UnityEngine.Analytics
 {
     public static class DataPrivacy
     {
-        // Offline: there is no privacy page to fetch, so the success callback gets no URL.
-        public static void FetchPrivacyUrl(Action<string> success, Action<string> failure = null) { success?.Invoke(null); }
+        // This player's page, from the app's identifier and this device's id (a hash of its data folder), on an .example host.
+        public static void FetchPrivacyUrl(Action<string> success, Action<string> failure = null)
+        {
+            byte[] device = System.Security.Cryptography.MD5.HashData(System.Text.Encoding.UTF8.GetBytes(Application.persistentDataPath));
+            success?.Invoke("https://dataprivacy.example/" + Application.identifier + "/" + Convert.ToHexString(device).ToLowerInvariant());
+        }
     }
 }
 

@@ -100,6 +100,7 @@ namespace UnityEngine
         public static bool isPlaying => true;
         public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
         public static string version { get; set; } = "1.0";
+        public static string identifier { get; set; } = "com.Company.ProductName"; // Unity's default when the build sets none
         // The player's data folder; it sets this at start.
         public static string persistentDataPath { get; set; } = Path.Combine(AppContext.BaseDirectory, "PlayerData");
         public static string dataPath { get { return dataDir ?? persistentDataPath; } set { dataDir = value; } }

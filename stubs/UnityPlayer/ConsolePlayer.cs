@@ -128,6 +128,7 @@ namespace UnityPlayer
                     if (kb == null) { Say("no keyboard is open"); break; }
                     kb.text = rest;
                     kb.done = true;
+                    TouchScreenKeyboard.current = null;
                     Step();
                     break;
                 case "pause": if (!paused) { Guard(() => Runtime.SendApplicationPause(true)); paused = true; } break;

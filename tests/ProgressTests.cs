@@ -77,9 +77,7 @@ public class ProgressTests
             int large = 12, small = 2;
             foreach (Lot l in City.instance.lots)
                 if (!l.IsSpecial() && (l.lotSize > 32 ? large-- : small--) > 0) l.lotLvl = 2;
-            var done = new System.Collections.Generic.Dictionary<string, int>();
-            for (int i = 0; (string)MissionDefs.items[i]["id"] != "pr3"; i++) done[(string)MissionDefs.items[i]["id"]] = 1;
-            MissionDefs.LoadCompleted(done);
+            Session.MissionsDoneBefore("pr3");
             Player.Save();
             s.Restart();
             string m = s.Do("wait 0.1", "click missionButton", "wait 0.1", "show");

@@ -67,6 +67,14 @@ public sealed class Session : IDisposable
             });
     }
 
+    /// <summary>Marks every mission before <paramref name="mission"/> done (none when it is null).</summary>
+    public static void MissionsDoneBefore(string mission)
+    {
+        var done = new Dictionary<string, int>();
+        for (int i = 0; mission != null && (string)MissionDefs.items[i]["id"] != mission; i++) done[(string)MissionDefs.items[i]["id"]] = 1;
+        MissionDefs.LoadCompleted(done);
+    }
+
     public string Log => File.Exists(Path.Combine(Dir, "Player.log")) ? File.ReadAllText(Path.Combine(Dir, "Player.log")) : "";
 
     public void Dispose() => Runner.Stop();

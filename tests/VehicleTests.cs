@@ -15,9 +15,7 @@ public class VehicleTests
         Player.tutStep = -1;
         Player.cityLvl = city;
         Player.coins = coins;
-        var done = new Dictionary<string, int>();
-        for (int i = 0; mission != null && (string)MissionDefs.items[i]["id"] != mission; i++) done[(string)MissionDefs.items[i]["id"]] = 1;
-        MissionDefs.LoadCompleted(done);
+        Session.MissionsDoneBefore(mission);
         Player.Save();
         s.Restart();
         TapLot(s, "Lot 1");

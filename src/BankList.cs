@@ -35,6 +35,7 @@ public class BankList : MonoBehaviour {
 		}
 		Object fab = Resources.Load("Prefabs/BankListItemFab");
 		GameObject lastItem = null;
+		int rows = 0;
 		// Walks from the newest earlier city down to the first, skipping cities of other worlds;
 		// the current city is not listed.
 		for (int i = Player.cityLvl-2; i >= 0; i--) {
@@ -42,6 +43,7 @@ public class BankList : MonoBehaviour {
 				continue;
 			}
 			lastItem = GameObject.Instantiate(fab) as GameObject;
+			rows++;
 			BankListItem e = lastItem.GetComponent<BankListItem>();
 			e.Populate(i);
 			lastItem.transform.SetParent(ContentGO.transform, false);
@@ -49,8 +51,8 @@ public class BankList : MonoBehaviour {
 		if (lastItem != null) {
 			float itemHeight = lastItem.GetComponent<LayoutElement>().preferredHeight + ContentGO.GetComponent<VerticalLayoutGroup>().spacing;
 			Debug.Log("itemHeight: " + itemHeight);
-			// The height counts cityLvl-1 rows even when other worlds' rows were skipped.
-			ContentGO.GetComponent<RectTransform>().SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, itemHeight*(Player.cityLvl-1) - ContentGO.GetComponent<VerticalLayoutGroup>().spacing);
+			// The height counts the rows listed, not the other worlds' cities that were skipped.
+			ContentGO.GetComponent<RectTransform>().SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, itemHeight*rows - ContentGO.GetComponent<VerticalLayoutGroup>().spacing);
 		}
 	}
 	

@@ -130,13 +130,12 @@ public class BoostMenu : MonoBehaviour
 		// Marked as offered whichever button was pressed, so the dialog is not shown again.
 		NBAdManager.adsOffered = true;
 
-		// Anonymous button (toggles the ad blocked setting)
+		// Agreeing turns videos on and plays the ad; double time starts when it has finished.
 		if (btnIdx == 1)
 		{
-			NBAdManager.adsDisabled = !NBAdManager.adsDisabled;
+			NBAdManager.adsDisabled = false;
 
-			// Video finished playing
-			videoFinished ();
+			NBAdManager.PlayAd(videoFinished);
 		}
 	}
 

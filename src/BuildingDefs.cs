@@ -2255,9 +2255,9 @@ public static class BuildingDefs {
 	}
 
 	/// <summary>
-	/// Picks uniformly from non-infrastructure entries whose fab is not in Player.buildings. Unlike
-	/// randInfo and BuildingInfoList, Player.builtInBuildings is not consulted here, so a built-in
-	/// building can still be chosen. Returns null once every such entry is in Player.buildings.
+	/// Picks uniformly from non-infrastructure entries whose fab is in neither Player.buildings nor
+	/// Player.builtInBuildings, the same set as BuildingInfoList's locked list. Returns null once
+	/// there is no such entry.
 	/// </summary>
 	public static DSO randLockedInfo ()
 	{
@@ -2277,11 +2277,12 @@ public static class BuildingDefs {
 				|| fType == ZoneType.Power
 				|| fType == ZoneType.Cityhall
 				|| fType == ZoneType.Parking
+				|| Player.builtInBuildings.ContainsKey (fab)
 				|| Player.buildings.ContainsKey (fab) )
 			{
 				continue;
 			}
-			// All other builds not in the buildings list are valid to consider
+			// All other builds in neither list are valid to consider
 			choices.Add (info);
 		}
 		if (choices.Count == 0)

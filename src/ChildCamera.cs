@@ -29,6 +29,7 @@ public class ChildCamera : MonoBehaviour
         else {
             thisCam.cullingMask = oMask;
             if(freezeTex != null) {
+                Destroy(freezeTex);
                 freezeTex = null;
             }
         }
@@ -79,6 +80,7 @@ public class ChildCamera : MonoBehaviour
         else {
             thisCam.cullingMask = oMask;
             if(freezeTex != null) {
+                Destroy(freezeTex);
                 freezeTex = null;
             }
         }

@@ -1123,7 +1123,7 @@ public class City : MonoBehaviour
         }
 
         int lvl = instance.powerLot.lotLvl + lvlAdjust;
-        double b = lvl * 50 * (instance.smallLotsOwned + instance.largeLotsOwned);
+        double b = lvl * 50;
         return b * (1d + UpgradeDefs.GetVar(UpgradeVar.PowerLotMult)) * (1d + UpgradeDefs.GetVar(UpgradeVar.EpicPowerLotMult));
     }
 
@@ -1740,10 +1740,9 @@ public class City : MonoBehaviour
             // The requested level is offset by 1000 per world, so power buildings are looked up
             // per world. World 1 at power level 3 asks for 1004.
             DSO newInfo = BuildingDefs.randInfo(instance.powerLot.lotSize, instance.powerLot.type, 1000 * WorldNum() + instance.powerLot.lotLvl + 1, null);
-            Debug.Log("newInfo: " + newInfo["fab"]);
-
             if (newInfo != null)
             {
+                Debug.Log("newInfo: " + newInfo["fab"]);
                 instance.powerLot.lotLvl++;
                 instance.powerLot.MakeEmpty();
                 instance.powerLot.SetBuilding(newInfo);
@@ -2203,10 +2202,10 @@ public class City : MonoBehaviour
 
     public void HandleAdOffer(int btnIdx, DlgStub dlg) {
         NBAdManager.adsOffered = true;
-        // Accepting the agreement grants the doubled coins directly, without playing an ad.
+        // Accepting the agreement plays the ad; the doubled coins are paid when it has finished.
         if (btnIdx == 1) {
             NBAdManager.adsDisabled = false;
-            AbsenceDoubleVideoFinished ();
+            NBAdManager.PlayAd(AbsenceDoubleVideoFinished);
         }
     }
 	

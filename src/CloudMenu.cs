@@ -170,7 +170,7 @@ public class CloudMenu : MonoBehaviour
 
 		if (success)
 		{
-			if (NBSync.playerRegistered)
+			if (NBSync.playerRegistered && this != null)
 			{
 				if (Player.playerEmail != null)
 				{
@@ -223,7 +223,8 @@ public class CloudMenu : MonoBehaviour
 			// Records when the activation email was sent, as UTC ticks.
 			PlayerPrefs.SetString(actEmailPrefKey, DateTime.UtcNow.Ticks.ToString());
 
-			SwitchEmailDescription();
+			// The menu may have been closed while the request was pending.
+			if (this != null) SwitchEmailDescription();
 		}
 		else
 		{
@@ -245,7 +246,7 @@ public class CloudMenu : MonoBehaviour
 			if (playerID.Equals(Player.playerID))
 			{
 				NavController.ShowDialog("Registration Complete.", "Enjoy device syncing and game backups!");
-				pEmailLbl.text = playerEmail;
+				if (this != null) pEmailLbl.text = playerEmail;
 			}
 			else
 			{

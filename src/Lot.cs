@@ -131,6 +131,7 @@ public class Lot : MonoBehaviour
 				// completion.
 				type = (ZoneType)toBuild["type"];
 				toBuild = null;
+				lll = 0;
                 
                 Hud.instance.UpdatePop();
                 
@@ -266,7 +267,7 @@ public class Lot : MonoBehaviour
 		if (IsEmpty() || IsSpecial())
 			return 0;
 
-		// The base rate is cached per level; it is recomputed only when lotLvl changes.
+		// The base rate is cached per level; it is recomputed when lotLvl changes or construction ends.
 		if(lotLvl != lll)
 		{
 			// During construction the linear part uses level minus one. Example: level 4, size 32

@@ -39,6 +39,7 @@ public class MissionFocus : MonoBehaviour
 		// collecting does not stack models.
 		MeshRenderer[] mrs = modelPos.GetComponentsInChildren<MeshRenderer>();
 		foreach (MeshRenderer mr in mrs) Destroy(mr.gameObject);
+		modelBG.SetActive(false);
 
 		mission = cMission;
 		missionTitleText.text = (string)mission["title"];
@@ -68,8 +69,8 @@ public class MissionFocus : MonoBehaviour
 			BoxCollider bc = model.GetComponentInChildren<MeshRenderer>().gameObject.AddComponent<BoxCollider>();
 			// Scales the larger of the collider height and the building size down to 32 units. For
 			// example, size 64 and height 80 give 32/80 = 0.4, and size 32 with height 20 gives
-			// 32/32 = 1.
-			float oldSize = bc.size.y, newSize = 32 / (oldSize > (int)info["size"] ? oldSize : (int)info["size"]);
+			// 32/32 = 1. A fab with no definition is scaled by its height alone.
+			float oldSize = bc.size.y, newSize = 32 / (info == null || oldSize > (int)info["size"] ? oldSize : (int)info["size"]);
 			model.transform.localScale = new Vector3(newSize,newSize,newSize);
 		}
 

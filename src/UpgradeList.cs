@@ -22,8 +22,8 @@ public class UpgradeList : MonoBehaviour {
 	public void Populate(bool epic) {
 		isEpic = epic;
 		bool isTierZero = false;
-		// first remove any and all old listItems from the ContentGO
-		DestroyImmediate( ContentGO.GetComponentInChildren<UListItem>().gameObject );
+		// first remove any and all old listItems and spacers from the ContentGO
+		while (ContentGO.transform.childCount > 0) DestroyImmediate( ContentGO.transform.GetChild(0).gameObject );
 	
 		Object ufab = Resources.Load("Prefabs/UListItemFab");
 		Object spacerFab = Resources.Load("Prefabs/UListSpacerFab");

@@ -98,6 +98,8 @@ public class BuildTests
             Until(s, "world", "^(?s)(?!.*under construction)");
             Assert.Equal(10, Count(s.Do("world"), "level 2, "));
             double rate = LotEarnings(), lvls = City.instance.totalLotLvls;
+            // a finished level 2 lot earns 5*2 + 2^1.85 a second (four times on a large lot), not the level 1 rate it had while building
+            Assert.Equal(City.instance.lots.Where(l => !l.IsSpecial()).Sum(l => (1 - 0.1 * City.DemandCatForZone(l.type)) * (10 + Math.Pow(2, 1.85)) * (l.lotSize == 32 ? 1 : 4)), rate, 3);
             Assert.Contains("Build: 2\n[buildButton] Build", s.Do("show"));
 
             string o = s.Do("click buildButton", "click buildButton", "click buildButton", "show", "world");
@@ -226,6 +228,7 @@ public class BuildTests
             Assert.Contains("lot Power: Power, level 3, 3 Wind Turbines", o);
             o = s.Do("wait 0.6", "tap Power", "show");
             Assert.Contains("3 Wind Turbines\nLevel 3\nPopulation: 30,000 / 50,000", o);
+            Assert.Contains("Earning per Lot: coins 150/sec", o); // 50 a level, not times the lots
             s.Restart();
             Assert.Contains("lot Power: Power, level 3, 3 Wind Turbines", s.Do("world"));
         }

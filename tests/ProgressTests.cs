@@ -132,6 +132,7 @@ public class ProgressTests
             string o = s.Do("wait 1", "click boostsButton", "click doubleTimeButton", "show");
             Assert.Contains("16 or older", o);
             s.Do("click RightButton", "wait 1");
+            Assert.Equal(1, NBAdManager.adsPlayed);
             Assert.Equal(2f, Time.timeScale);
             Assert.InRange(Player.boostLeft, 595, 600);
             double left = Player.boostLeft;
@@ -144,7 +145,7 @@ public class ProgressTests
             Assert.Equal(1f, Time.timeScale);
             o = s.Do("click LeftButton", "wait 1", "show");
             Assert.DoesNotContain("16 or older", o);
-            Assert.Equal(1, NBAdManager.adsPlayed);
+            Assert.Equal(2, NBAdManager.adsPlayed);
             Assert.InRange(Player.boostLeft, 595, 600);
             Assert.Equal(2f, Time.timeScale);
         }

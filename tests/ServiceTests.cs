@@ -214,7 +214,10 @@ public class ServiceTests
             s.Do("click menuButton", "drag 540 900 540 300", "pinch 0.5");
             Assert.True(Vector3.Distance(start, TouchCamera.LookingAtXZ()) < 0.01f);
             Assert.Equal(size, Camera.main.orthographicSize);
+            RenderTexture frozen = Camera.main.GetComponentInChildren<ChildCamera>().freezeTex;
+            Assert.True(frozen);
             s.Do("click shadowsButton", "click closeButton", "wait 1", "pinch 0.2", "pinch 3");
+            Assert.False(frozen); // the menu's frozen frame is released when it closes
             Assert.True(Camera.main.orthographicSize < 500);
             Assert.Equal(LightShadows.None, sun.shadows);
         }

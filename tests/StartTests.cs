@@ -69,9 +69,10 @@ public class StartTests
             // Two hours are capped at the level 1 bank's 15 minutes, of which 10% is paid.
             double away = AwayCoins(), before = Player.coins;
             Assert.InRange(away, 900 * Player.earnRate * 0.09, 900 * Player.earnRate * 0.11);
-            // First time: the ad agreement; "Yes" doubles the coins.
+            // First time: the ad agreement; "Yes" plays the ad, which doubles the coins.
             Assert.Contains("16 or older", s.Do("click LeftButton", "wait 0.3", "show"));
             o = s.Do("click RightButton", "wait 0.3", "show");
+            Assert.Equal(1, NBAdManager.adsPlayed);
             Assert.InRange(Player.coins - before, 2 * away, 2 * away + 200);
             Assert.Contains("Special Building Sale!", o);
             Assert.Contains("25% OFF today only!", o);

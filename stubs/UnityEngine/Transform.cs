@@ -36,6 +36,8 @@ namespace UnityEngine
         public Transform parent { get { return parentT; } set { SetParent(value, true); } }
         public Transform root => parentT == null ? this : parentT.root;
         public IEnumerator GetEnumerator() => kids.ToArray().GetEnumerator();
+        public int childCount => kids.Count;
+        public Transform GetChild(int index) => kids[index];
 
         public void SetParent(Transform p) { SetParent(p, true); }
         public void SetParent(Transform p, bool worldPositionStays)

@@ -133,8 +133,8 @@ public class BuildingFocus : MonoBehaviour
         // a level 25 large lot costs 4 * (25/10 + 1) = 12 bux.
         buxUpgradeCost = ((focusLot.lotSize > 32) ? 4 : 1) * (focusLot.lotLvl / 10 + 1);
         
-        var uData  = lot.IsEmpty() ? RXUtils.GetColorFromHex(0x333333) : ZoneColors.TypeColor(lot.type);
-        buildingNameText.transform.parent.gameObject.GetComponent<Image>().color = uData;
+        var headerColor = lot.IsEmpty() ? RXUtils.GetColorFromHex(0x333333) : ZoneColors.TypeColor(lot.type);
+        buildingNameText.transform.parent.gameObject.GetComponent<Image>().color = headerColor;
 
         string fabName = lot.IsEmpty() ? "Empty" : lot.buildingInfo["fab"] as string;
 
@@ -496,8 +496,8 @@ foreach (var t in bmodel.GetComponentsInChildren<Transform>(true)) {
             Debug.Log("screenPath: " + screenPath);
 
             FileStream pFile = File.Open(screenPath, FileMode.Create);
-            BinaryWriter Binary = new BinaryWriter(pFile);
-            Binary.Write(pngBytes);
+            BinaryWriter writer = new BinaryWriter(pFile);
+            writer.Write(pngBytes);
             pFile.Close();
         }
         else

@@ -22,12 +22,12 @@ public class CarList : MonoBehaviour
 
         DSO uDef;
 
-        var loadEmbed = Resources.Load("Prefabs/CarListItemFab");
+        var itemFab = Resources.Load("Prefabs/CarListItemFab");
         GameObject uItem = null;
         for (int i = 0; i < CarDefs.infos.Count; i++)
         {
             uDef = CarDefs.infos[i];
-            GameObject cItem = Instantiate(loadEmbed) as GameObject;
+            GameObject cItem = Instantiate(itemFab) as GameObject;
             var item = cItem.GetComponent<CarListItem>();
             item.Populate(uDef, i);
             cItem.transform.SetParent(ContentGO.transform, false);

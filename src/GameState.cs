@@ -79,7 +79,7 @@ public class GameState {
 			for (int i = 0; i < City.instance.lots.Length; i++) {
 				Lot tlot = City.instance.lots[i];
 				int tLvl = tlot.rawLotLvl;
-				string tLot = tlot.building == null ? string.Empty : (string)tlot.buildingInfo["fab"];
+				string tFab = tlot.building == null ? string.Empty : (string)tlot.buildingInfo["fab"];
 				float brot = tlot.bRot;
 				long ttime = tlot.constructTime.Ticks - RefDateTicks;
 				if (ttime < 0) ttime = 0;
@@ -87,7 +87,7 @@ public class GameState {
 				int type = (int)tlot.type;
 				// Lots are keyed by GameObject name with short keys: l level, z zone, f prefab (""
 				// if no building), r rotation, b time, h historical.
-				cLots[((UnityEngine.Object)tlot).name] = new DSO() { {"l", tLvl }, { "z", type }, { "f", tLot }, { "r", brot }, { "b", ttime }, { "h", hist } };
+				cLots[((UnityEngine.Object)tlot).name] = new DSO() { {"l", tLvl }, { "z", type }, { "f", tFab }, { "r", brot }, { "b", ttime }, { "h", hist } };
 			}
 		}
 	    uCounts = UpgradeDefs.uCounts;

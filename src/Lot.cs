@@ -32,7 +32,7 @@ public class Lot : MonoBehaviour
 
 	/*** CACHES ***/
 	private double eBase;
-	private double eB1 = 0d; int lll;
+	private double baseRate = 0d; int baseRateLvl;
 
 	private static Material defMat = null;
 	private static Camera mainCam = null;
@@ -131,20 +131,20 @@ public class Lot : MonoBehaviour
 				// completion.
 				type = (ZoneType)toBuild["type"];
 				toBuild = null;
-				lll = 0;
+				baseRateLvl = 0;
                 
                 Hud.instance.UpdatePop();
                 
                 string flText = "lvl " + lotLvl;
 
 		
-                double pathUp = UpgradeDefs.GetVar(UpgradeVar.BuildEarnAmt);
+                double buildBonus = UpgradeDefs.GetVar(UpgradeVar.BuildEarnAmt);
                 
                 // A per-build bonus is paid as each construction completes.
-                if(pathUp > 0)
+                if(buildBonus > 0)
                 {
-                    flText += "\n<sprite=1>" + Hud.PreSufStr(pathUp) + Hud.NumSuffix(pathUp);
-                    Player.coins += pathUp;
+                    flText += "\n<sprite=1>" + Hud.PreSufStr(buildBonus) + Hud.NumSuffix(buildBonus);
+                    Player.coins += buildBonus;
                 }
                 
                 Hud.FloatText(flText, gameObject.transform.position);
@@ -268,14 +268,14 @@ public class Lot : MonoBehaviour
 			return 0;
 
 		// The base rate is cached per level; it is recomputed when lotLvl changes or construction ends.
-		if(lotLvl != lll)
+		if(lotLvl != baseRateLvl)
 		{
 			// During construction the linear part uses level minus one. Example: level 4, size 32
 			// gives 5*4 + 4^1.85, about 33.0; lots not of size 32 get four times that.
-			eB1 = (5 * (isBuilding()?lotLvl-1:lotLvl) + Mathf.Pow(lotLvl, 1.85f)) * (lotSize == 32?1:4);
-			lll = lotLvl;
+			baseRate = (5 * (isBuilding()?lotLvl-1:lotLvl) + Mathf.Pow(lotLvl, 1.85f)) * (lotSize == 32?1:4);
+			baseRateLvl = lotLvl;
 		}
-		eBase = eB1 * seconds;
+		eBase = baseRate * seconds;
 		
 		switch(type)
 		{

@@ -28,7 +28,7 @@ public class UpgradeList : MonoBehaviour {
 		Object ufab = Resources.Load("Prefabs/UListItemFab");
 		Object spacerFab = Resources.Load("Prefabs/UListSpacerFab");
 		GameObject newUItem = null;
-		float newHeader = 0;
+		float contentHeight = 0;
 		int lastTier = 0;
 		for(int i = 0; i < UpgradeDefs.items.Count; i++) {
 			DSO iDef = UpgradeDefs.items[i];
@@ -64,10 +64,10 @@ public class UpgradeList : MonoBehaviour {
 						sp.text = " <b>Tier " + (lastTier + 1) + "</b> Complete 2/4 of prev. tier";
 			}
             newUItem.transform.SetParent(ContentGO.transform, false);
-			newHeader += ( newUItem.GetComponent<LayoutElement>().preferredHeight + ContentGO.GetComponent<VerticalLayoutGroup>().spacing);
+			contentHeight += ( newUItem.GetComponent<LayoutElement>().preferredHeight + ContentGO.GetComponent<VerticalLayoutGroup>().spacing);
 		}
 		// For some reason the ContentGO won't grow according to the sum of its child UItems, so grow it to fit here
-		ContentGO.GetComponent<RectTransform>().SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, newHeader - ContentGO.GetComponent<VerticalLayoutGroup>().spacing);
+		ContentGO.GetComponent<RectTransform>().SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, contentHeight - ContentGO.GetComponent<VerticalLayoutGroup>().spacing);
 	}
 
 

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Next city, prestige, boosts and the review request (issue 9, jobs 13, 14, 15, 25).</summary>
+/// <summary>Next city, prestige, boosts and the review request.</summary>
 public class ProgressTests
 {
     /// <summary>A player past the tutorial in the given city, with a key (no Double Time demo); full: every regular

@@ -76,7 +76,7 @@ namespace UnityEngine
             return new Mesh { name = name, vertices = v };
         }
 
-        // ---- prefab files (DESIGN.md §3) ----
+        // ---- prefab files ----
         static JsonElement Parse(string file) =>
             JsonDocument.Parse(File.ReadAllText(file), new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip, AllowTrailingCommas = true }).RootElement;
 

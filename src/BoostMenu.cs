@@ -63,12 +63,12 @@ public class BoostMenu : MonoBehaviour
 
         // Preview earnings: rate per second times minutes times 60; e.g. 10 per second over 10
         // minutes shows 6000.
-        double ff1Amount = Player.earnRate * (double)ff1Duration * 60d;
+        double ff1Amount = Player.earnRate * ff1Duration * 60d;
 		ff1Button.GetComponentInChildren<TextMeshProUGUI>().text = "Fast Forward\n"
 			+"<size=-8><color=#666666>"
 			+ff1Duration.ToString ("n0") + "m: + <sprite=1>"+Hud.PreSufStr (ff1Amount)+Hud.NumSuffix (ff1Amount, false)+"</color>\n<sprite=2> "+ff1Cost.ToString ("n0");
 
-        double ff2Amount = Player.earnRate * (double)ff2Duration * 60d;
+        double ff2Amount = Player.earnRate * ff2Duration * 60d;
 		ff2Button.GetComponentInChildren<TextMeshProUGUI>().text = "Fast Forward\n"
 			+"<size=-8><color=#666666>"
 			+ff2Duration.ToString ("n0") + "m: + <sprite=1>"+Hud.PreSufStr (ff2Amount)+Hud.NumSuffix (ff2Amount, false)+"</color>\n<sprite=2> "+ff2Cost.ToString ("n0");

@@ -272,7 +272,7 @@ foreach (var t in bmodel.GetComponentsInChildren<Transform>(true)) {
             // multiply by lvl.
             timeInvested *= (focusLot.lotLvl);
 
-            double dp = (double)timeInvested / 1000.0;
+            double dp = timeInvested / 1000.0;
 
             earnStr += "\n<color=#555555>" + focusLot.buildingInfo["dp"] + ":</color> " + Hud.PreSufStr(dp) + Hud.NumSuffix(dp, true);
             }

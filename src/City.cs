@@ -115,11 +115,6 @@ public class City : MonoBehaviour
     public Vector3 minScroll = new Vector3();
     public Vector3 maxScroll = new Vector3();
 
-    private static Action<bool, string, string, string> hx;
-    private static Action<string> hy;
-    private static Action<bool, string, string> hz;
-    private static Action<int, DlgStub> ia;
-
     private void Awake()
     {
         Debug.Log("CITY AWAKE!!!!");
@@ -545,14 +540,14 @@ public class City : MonoBehaviour
         // before the population part.
         for (int i = 2; i < Player.cityLvl; i++)
         {
-            total += Mathf.RoundToInt(Mathf.Pow(2.0f, (float)i) * 1.0f);
+            total += Mathf.RoundToInt(Mathf.Pow(2.0f, i));
         }
 
         // Pop
         float popRat = Mathf.Min(1.0f, (float)(GetPopulation() / popLimits[Player.cityLvl - 1]));
-        total += Mathf.RoundToInt(Mathf.Pow(2.0f, (float)Player.cityLvl) * popRat * 1.0f);
+        total += Mathf.RoundToInt(Mathf.Pow(2.0f, Player.cityLvl) * popRat);
 
-		return (int)((double)total * (1d + UpgradeDefs.GetVar(UpgradeVar.EpicKeyBonus)));
+		return (int)(total * (1d + UpgradeDefs.GetVar(UpgradeVar.EpicKeyBonus)));
     }
 
     public static int WorldNum()
@@ -594,7 +589,7 @@ public class City : MonoBehaviour
         // Player, with the new prefab chosen by Player.cityLvl.
         DestroyImmediate(instance.gameObject);
         Debug.Log("instantiate city: Prefabs/city" + Player.cityLvl);
-        GameObject newCityObj = (GameObject)Instantiate(Resources.Load("Prefabs/city" + Player.cityLvl));
+        Instantiate(Resources.Load("Prefabs/city" + Player.cityLvl));
 
         Resources.UnloadUnusedAssets();
         Hud.instance.ClearMenuCache();
@@ -1485,7 +1480,7 @@ public class City : MonoBehaviour
 
     public static double CarCost(int carIndex)
     {
-		double a = 20000f + Mathf.Pow(1500f, 1f + 0.17f * (float)carIndex);
+		double a = 20000f + Mathf.Pow(1500f, 1f + 0.17f * carIndex);
 		a *= 0.62 * (1d + UpgradeDefs.GetVar(UpgradeVar.EpicCarCostMult));
         a *= WorldCostMult();
         return a;
@@ -2061,8 +2056,7 @@ public class City : MonoBehaviour
     void OnApplicationPause(bool pauseStatus)
     {
         Debug.Log("OnApplicationPause: " + pauseStatus);
-        bool willSleep = pauseStatus;
-		if (willSleep)
+		if (pauseStatus)
 		{
             NBNotificationManager.CancelAllNotifications();
             // The "Bank Full" time matches the offline cap, BankMinCap minutes from now.

@@ -93,16 +93,15 @@ public class DialogController : MonoBehaviour
 			}
 
 			// Models are scaled relative to 32: base 8 gives 4x, 32 gives 1x, 64 gives 0.5x.
-			float scaleFactor = (float)32 / scale;
+			float scaleFactor = 32f / scale;
 
 
 			newObj.transform.localScale = new Vector3(scaleFactor, scaleFactor, scaleFactor);
 
-			var componentsInChildren = newObj.GetComponentsInChildren<Transform>(true);
-			foreach (Transform transform in componentsInChildren)
+			foreach (Transform t in newObj.GetComponentsInChildren<Transform>(true))
 			{
 				// Moved to the UI layer so the model renders with the dialog.
-				transform.gameObject.layer = LayerMask.NameToLayer("UI");
+				t.gameObject.layer = LayerMask.NameToLayer("UI");
 			}
 		}
 

@@ -87,7 +87,7 @@ public class GameState {
 				int type = (int)tlot.type;
 				// Lots are keyed by GameObject name with short keys: l level, z zone, f prefab (""
 				// if no building), r rotation, b time, h historical.
-				cLots[((UnityEngine.Object)tlot).name] = new DSO() { {"l", tLvl }, { "z", type }, { "f", tFab }, { "r", brot }, { "b", ttime }, { "h", hist } };
+				cLots[tlot.name] = new DSO() { {"l", tLvl }, { "z", type }, { "f", tFab }, { "r", brot }, { "b", ttime }, { "h", hist } };
 			}
 		}
 	    uCounts = UpgradeDefs.uCounts;

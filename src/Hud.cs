@@ -121,7 +121,7 @@ public class Hud : MonoBehaviour
     void Start()
     {
         Canvas hud = gameObject.GetComponent<Canvas>();
-        canvasRT = ((Component)hud).gameObject.GetComponent<RectTransform>();
+        canvasRT = hud.gameObject.GetComponent<RectTransform>();
         
         floatRT = floatText.GetComponent<RectTransform>();
         ScaleCanvas();
@@ -279,8 +279,8 @@ public class Hud : MonoBehaviour
                                      0);
 
 
-        instance.floatRT.anchoredPosition = new Vector2((float)hudPos.x,
-                                                        (float)hudPos.y);
+        instance.floatRT.anchoredPosition = new Vector2(hudPos.x,
+                                                        hudPos.y);
         instance.floatText.alpha = 1.0f;
 
         instance.floatRT.gameObject.SetActive(true);
@@ -355,11 +355,11 @@ public class Hud : MonoBehaviour
         }
 
         // update FPS on each sec
-        if (System.DateTime.Now.Ticks - lastFrameCalc >= 10000000)
+        if (System.DateTime.Now.Ticks - lastFrameCalc >= TimeSpan.TicksPerSecond)
         {
             // The average counts frames over the real ticks that elapsed (10,000,000 ticks is one
             // second), e.g. 58 frames in 1.02 s gives about 57 FPS.
-            avgFPS = (fCount) * 10000000f / (System.DateTime.Now.Ticks - lastFrameCalc);
+            avgFPS = fCount * (float)TimeSpan.TicksPerSecond / (System.DateTime.Now.Ticks - lastFrameCalc);
 
             fpsText.text = Mathf.RoundToInt(avgFPS) + " FPS";
 
@@ -1034,7 +1034,7 @@ public class Hud : MonoBehaviour
 
             ShowBuildingShop(true);
 
-            NBSoundManager.PlaySound(("cheer"));
+            NBSoundManager.PlaySound("cheer");
         }
     }
 

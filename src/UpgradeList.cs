@@ -46,12 +46,12 @@ public class UpgradeList : MonoBehaviour {
 				break;
 
 			if (iDef.ContainsKey("id")) {
-				newUItem = (GameObject)Instantiate(ufab) as GameObject;
+				newUItem = Instantiate(ufab) as GameObject;
 				UListItem uit = newUItem.GetComponent<UListItem>();
 				uit.Populate( iDef );
 				lastTier = (int)iDef["t"];
 			} else {
-                newUItem = (GameObject)Instantiate(spacerFab) as GameObject;
+                newUItem = Instantiate(spacerFab) as GameObject;
 				TextMeshProUGUI sp = newUItem.GetComponentInChildren<TextMeshProUGUI>();
 				// Reads the tier of the entry before this one, so a spacer must never be the first
 				// item.
